@@ -98,6 +98,7 @@ namespace SmartRENES
         {
             public enum TypeEnum
             {
+                UNKNOWN = 0x00,
                 CODE = 0x01,
                 DATA = 0x02
             };

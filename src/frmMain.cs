@@ -72,6 +72,7 @@ namespace SmartRENES
 		{
 			Disassembler = null;
 			strApplicationTitle = "SmartRENES - Another Interactive Disassembler";
+			this.Text = strApplicationTitle;
 			// Disassemble stays disabled until a cartridge has been chosen.
 			btnDisassemble.Enabled = false;
 		}
