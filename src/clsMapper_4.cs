@@ -28,6 +28,12 @@ namespace SmartRENES
 
 			byte b = 0;
 
+			Array.Copy(Parent.PRGROM, ((Parent.HeaderInfo.PRGPages << 1) - 1) * 0x2000, Block, 0, 0x2000);
+			// The last 8KB bank holds the vectors, read at offsets 0x1FFA-0x1FFF.
+			Parent.ROMVectors.NMI = ((ushort)((int)(Block[(int)(0xFFFA & uiAddrMask)]) | ((int)(Block[(int)(0xFFFB & uiAddrMask)])) << (int)0x8));
+			Parent.ROMVectors.Reset = ((ushort)((int)(Block[(int)(0xFFFC & uiAddrMask)]) | ((int)(Block[(int)(0xFFFD & uiAddrMask)])) << (int)0x8));
+			Parent.ROMVectors.IRQ = ((ushort)((int)(Block[(int)(0xFFFE & uiAddrMask)]) | ((int)(Block[(int)(0xFFFF & uiAddrMask)])) << (int)0x8));
+
 			// Every bank but the last is disassembled from 0x8000 to 0xFFFA over an 8KB block; the
 			// mask keeps indexes inside it.
 			for (; b < (Parent.HeaderInfo.PRGPages << 1) - 1; b++)
@@ -40,8 +46,8 @@ namespace SmartRENES
 				Output.Write("s", "\r\n\r\n.autoimport +\r\n");
 				Parent.DisassembleBlock(b, Block, ref BankLabels, 0x8000, 0xFFFA, uiAddrMask, Output, "Prg_" + b);
 
-				// These vector words are written before the last bank's vectors are read, so they
-				// hold whatever ROMVectors held.
+				// Every bank's file ends with the cartridge's own vectors, read above from the last
+				// bank.
 				Output.Write("sws", "\r\n\t.word ", Parent.ROMVectors.NMI, "\r\n");
 				Output.Write("sws", "\t.word ", Parent.ROMVectors.Reset, "\r\n");
 				Output.Write("sws", "\t.word ", Parent.ROMVectors.IRQ, "\r\n");
@@ -49,20 +55,26 @@ namespace SmartRENES
 				Output.Close();
 			}
 			Array.Copy(Parent.PRGROM, b * 0x2000, Block, 0, 0x2000);
-			// The last 8KB bank holds the vectors, read at offsets 0x1FFA-0x1FFF.
-			Parent.ROMVectors.NMI = ((ushort)((int)(Block[(int)(0xFFFA & uiAddrMask)]) | ((int)(Block[(int)(0xFFFB & uiAddrMask)])) << (int)0x8));
-			Parent.ROMVectors.Reset = ((ushort)((int)(Block[(int)(0xFFFC & uiAddrMask)]) | ((int)(Block[(int)(0xFFFD & uiAddrMask)])) << (int)0x8));
-			Parent.ROMVectors.IRQ = ((ushort)((int)(Block[(int)(0xFFFE & uiAddrMask)]) | ((int)(Block[(int)(0xFFFF & uiAddrMask)])) << (int)0x8));
 
 			// Label the vectors as code
-			BankLabels[0][(int)(((int)Parent.ROMVectors.NMI) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
-			BankLabels[0][(int)(((int)Parent.ROMVectors.Reset) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
-			BankLabels[0][(int)(((int)Parent.ROMVectors.IRQ) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[b][(int)(((int)Parent.ROMVectors.NMI) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[b][(int)(((int)Parent.ROMVectors.Reset) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[b][(int)(((int)Parent.ROMVectors.IRQ) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
 
 			Output = new clsOutput("Prg_" + b + ".s");
 			Parent.OutputCartInfo(Output);
 
 			Output.Write("s", "\r\n\r\n.autoimport +\r\n");
+			// The last bank is fixed at 0xE000-0xFFFF, so it is disassembled there, up to its
+			// vectors.
+			Parent.DisassembleBlock(b, Block, ref BankLabels, 0xE000, 0xFFFA, uiAddrMask, Output, "Prg_" + b);
+
+			Output.Write("s", "\r\n.segment \"VECTORS\"\r\n");
+			Output.Write("sws", "\r\n\t.word ", Parent.ROMVectors.NMI, "\r\n");
+			Output.Write("sws", "\t.word ", Parent.ROMVectors.Reset, "\r\n");
+			Output.Write("sws", "\t.word ", Parent.ROMVectors.IRQ, "\r\n");
+
+			Output.Close();
 		}
 	}
 }

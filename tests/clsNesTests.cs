@@ -135,6 +135,21 @@ namespace SmartRENES.Tests
 		}
 
 		[Fact]
+		public void Mapper4WritesEveryBankWithTheCartridgesVectors()
+		{
+			byte[] Image = Cart(0x40, 2, 0);
+			Poke(Image, 0x6000, 0xA9, 0x07, 0x60);
+			Poke(Image, 0x7FFA, 0x10, 0xE0, 0x00, 0xE0, 0x20, 0xE0);
+			Load(Image).Disassemble();
+			string Vectors = "\r\n\t.word $e010\r\n\t.word $e000\r\n\t.word $e020\r\n";
+			for (int b = 0; b < 3; b++)
+				Assert.EndsWith(Vectors, File.ReadAllText("Prg_" + b + ".s"));
+			string Last = File.ReadAllText("Prg_3.s");
+			Assert.Contains("Lbl_e000:\r\n\tlda #$07", Last);
+			Assert.EndsWith(".segment \"VECTORS\"\r\n" + Vectors, Last);
+		}
+
+		[Fact]
 		public void Mapper7WritesAFilePerBankWithItsOwnVectors()
 		{
 			byte[] Image = Cart(0x70, 4, 0);
