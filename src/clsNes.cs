@@ -492,7 +492,9 @@ namespace SmartRENES
                         // (-2) + 1 = 0x8010.
                         wTempAddr = wIndex = wIndex + 1;
                         wTempAddr += (sbyte)PRGBlock[wIndex & Mask] + 1;
-                        if (LabelInfo[BankNumber][wTempAddr & Mask].Type == 0)
+                        // A DATA label on the target, as after an rts, rti or jmp, is raised to
+                        // CODE as well.
+                        if (LabelInfo[BankNumber][wTempAddr & Mask].Type != clsNes.LabelStructure.TypeEnum.CODE)
                         {
                             LabelInfo[BankNumber][wTempAddr & Mask].Type = clsNes.LabelStructure.TypeEnum.CODE;
                             wIndex = Beginning - 1; // Restart

@@ -219,6 +219,12 @@ namespace SmartRENES.Tests
 			Assert.Contains("Lbl_c00a:\r\n\trts \r\n\r\nLbl_c00b:\r\n\t.byte $11,", Prg);
 			Assert.Contains("Lbl_c010:\r\n\trti \r\n\r\nLbl_c011:\r\n\t.byte $22,", Prg);
 			Assert.Contains("Lbl_c020:\r\n\r\n\t.byte $02; Badly defined as code.\r\n", Prg);
+
+			// jsr; rts; code that only a later branch back reaches; rts; data; lda; beq back; rts
+			Image = Cart(0x00, 1, 0);
+			Poke(Image, 0x0000, 0x20, 0x08, 0xC0, 0x60, 0xA9, 0x02, 0x60, 0x00, 0xA9, 0x00, 0xF0, 0xF8, 0x60);
+			Poke(Image, 0x3FFA, 0x00, 0xC0, 0x00, 0xC0, 0x00, 0xC0);
+			Assert.Contains("Lbl_c004:\r\n\tlda #$02\r\n\trts \r\n\r\nLbl_c007:\r\n\t.byte $00", Disassemble(Image));
 		}
 	}
 }
