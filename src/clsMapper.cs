@@ -35,43 +35,50 @@ namespace SmartRENES
 
 			Reader = new System.IO.StreamReader(System.IO.File.OpenRead(Parent.ExtraLabelsFile));
 
-			// The first line is read and dropped, so the file must start with a header line.
-			Line = Reader.ReadLine();
-			while ((Line = Reader.ReadLine()) != null)
+			// The reader is closed even when a row throws.
+			try
 			{
-				// Each row is bank,address,type,access,name, with bank and address in hex; a row
-				// with fewer than five fields throws.
-				Cols = Line.Split(new Char[]{','});
-				bank = Byte.Parse(Cols[0], System.Globalization.NumberStyles.HexNumber);
-				address = UInt16.Parse(Cols[1], System.Globalization.NumberStyles.HexNumber);
-
-				// Types other than CODE or DATA leave the existing type unchanged, and so do
-				// accesses other than LOCAL or GLOBAL below.
-				switch (Cols[2].ToUpper())
+				// The first line is read and dropped, so the file must start with a header line.
+				Line = Reader.ReadLine();
+				while ((Line = Reader.ReadLine()) != null)
 				{
-					case "CODE":
-						// The mask folds a CPU address into the bank's label array, e.g. with mask
-						// 0x1FFF, 0xA123 becomes 0x0123.
-						BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Type = clsNes.LabelStructure.TypeEnum.CODE;
-						break;
-					case "DATA":
-						BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Type = clsNes.LabelStructure.TypeEnum.DATA;
-						break;
-				}
+					// Each row is bank,address,type,access,name, with bank and address in hex; a row
+					// with fewer than five fields throws.
+					Cols = Line.Split(new Char[]{','});
+					bank = Byte.Parse(Cols[0], System.Globalization.NumberStyles.HexNumber);
+					address = UInt16.Parse(Cols[1], System.Globalization.NumberStyles.HexNumber);
 
-				switch (Cols[3].ToUpper())
-				{
-					case "LOCAL":
-						BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Access = clsNes.LabelStructure.AccessEnum.LOCAL;
-						break;
-					case "GLOBAL":
-						BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Access = clsNes.LabelStructure.AccessEnum.GLOBAL;
-						break;
-				}
+					// Types other than CODE or DATA leave the existing type unchanged, and so do
+					// accesses other than LOCAL or GLOBAL below.
+					switch (Cols[2].ToUpper())
+					{
+						case "CODE":
+							// The mask folds a CPU address into the bank's label array, e.g. with mask
+							// 0x1FFF, 0xA123 becomes 0x0123.
+							BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Type = clsNes.LabelStructure.TypeEnum.CODE;
+							break;
+						case "DATA":
+							BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Type = clsNes.LabelStructure.TypeEnum.DATA;
+							break;
+					}
 
-				BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Name = Cols[4].ToString();
+					switch (Cols[3].ToUpper())
+					{
+						case "LOCAL":
+							BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Access = clsNes.LabelStructure.AccessEnum.LOCAL;
+							break;
+						case "GLOBAL":
+							BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Access = clsNes.LabelStructure.AccessEnum.GLOBAL;
+							break;
+					}
+
+					BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Name = Cols[4].ToString();
+				}
 			}
-			Reader.Close();
+			finally
+			{
+				Reader.Close();
+			}
 		}
 	}
 }

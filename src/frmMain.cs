@@ -93,7 +93,11 @@ namespace SmartRENES
 			ofd.ShowDialog();
 			// Cancelling the dialog leaves FileName empty, so the previously loaded cartridge,
 			// title and labels stay as they were.
-			if (ofd.FileName == "") return;
+			if (ofd.FileName == "")
+			{
+				ofd.Dispose();
+				return;
+			}
 
 			// Each load makes a new clsNes, so an extra labels file chosen earlier is dropped and
 			// must be chosen again. The option controls are public, so code given this form can
@@ -146,7 +150,11 @@ namespace SmartRENES
 			ofd.Filter = "Text File (*.txt) |*.txt";
 			ofd.CheckFileExists = true;
 			ofd.ShowDialog();
-			if (ofd.FileName == "") return;
+			if (ofd.FileName == "")
+			{
+				ofd.Dispose();
+				return;
+			}
 
 			Disassembler.ExtraLabelsFile = ofd.FileName;
 			sbStatus.Panels[0].Text = "Labels loaded successfully.";
