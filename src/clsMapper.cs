@@ -55,24 +55,24 @@ namespace SmartRENES
 						case "CODE":
 							// The mask folds a CPU address into the bank's label array, e.g. with mask
 							// 0x1FFF, 0xA123 becomes 0x0123.
-							BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Type = clsNes.LabelStructure.TypeEnum.CODE;
+							BankLabels[bank][address & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
 							break;
 						case "DATA":
-							BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Type = clsNes.LabelStructure.TypeEnum.DATA;
+							BankLabels[bank][address & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.DATA;
 							break;
 					}
 
 					switch (Cols[3].ToUpper())
 					{
 						case "LOCAL":
-							BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Access = clsNes.LabelStructure.AccessEnum.LOCAL;
+							BankLabels[bank][address & uiAddrMask].Access = clsNes.LabelStructure.AccessEnum.LOCAL;
 							break;
 						case "GLOBAL":
-							BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Access = clsNes.LabelStructure.AccessEnum.GLOBAL;
+							BankLabels[bank][address & uiAddrMask].Access = clsNes.LabelStructure.AccessEnum.GLOBAL;
 							break;
 					}
 
-					BankLabels[bank][(int)(address & ((ushort)uiAddrMask))].Name = Cols[4].ToString();
+					BankLabels[bank][address & uiAddrMask].Name = Cols[4];
 				}
 			}
 			finally

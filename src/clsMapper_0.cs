@@ -18,22 +18,22 @@ namespace SmartRENES
 
 			uiBeginningAddr = (Parent.HeaderInfo.PRGPages == 1) ? ((ushort)0xC000) : ((ushort)0x8000);
 
-			BankLabels[0] = new clsNes.LabelStructure[(Parent.HeaderInfo.PRGPages == 1) ? (checked((int)0x4000)) : (checked((int)0x8000))];
-			Array.Clear(BankLabels[0], 0, (int)(uiAddrMask + 1));
+			BankLabels[0] = new clsNes.LabelStructure[(Parent.HeaderInfo.PRGPages == 1) ? 0x4000 : 0x8000];
+			Array.Clear(BankLabels[0], 0, uiAddrMask + 1);
 		}
 
 		public override void Disassemble()
 		{
 			// Vectors are little-endian words at 0xFFFA/0xFFFC/0xFFFE; e.g. bytes 0x00,0x80 give
 			// 0x8000. With one page, 0xFFFA & 0x3FFF reads offset 0x3FFA.
-			Parent.ROMVectors.NMI = ((ushort)((int)(Parent.PRGROM[(int)(0xFFFA & uiAddrMask)]) | ((int)(Parent.PRGROM[(int)(0xFFFB & uiAddrMask)])) << (int)0x8));
-			Parent.ROMVectors.Reset = ((ushort)((int)(Parent.PRGROM[(int)(0xFFFC & uiAddrMask)]) | ((int)(Parent.PRGROM[(int)(0xFFFD & uiAddrMask)])) << (int)0x8));
-			Parent.ROMVectors.IRQ = ((ushort)((int)(Parent.PRGROM[(int)(0xFFFE & uiAddrMask)]) | ((int)(Parent.PRGROM[(int)(0xFFFF & uiAddrMask)])) << (int)0x8));
+			Parent.ROMVectors.NMI = (ushort)(Parent.PRGROM[0xFFFA & uiAddrMask] | Parent.PRGROM[0xFFFB & uiAddrMask] << 8);
+			Parent.ROMVectors.Reset = (ushort)(Parent.PRGROM[0xFFFC & uiAddrMask] | Parent.PRGROM[0xFFFD & uiAddrMask] << 8);
+			Parent.ROMVectors.IRQ = (ushort)(Parent.PRGROM[0xFFFE & uiAddrMask] | Parent.PRGROM[0xFFFF & uiAddrMask] << 8);
 
 			// Label the vectors as code
-			BankLabels[0][(int)(((int)Parent.ROMVectors.NMI) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
-			BankLabels[0][(int)(((int)Parent.ROMVectors.Reset) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
-			BankLabels[0][(int)(((int)Parent.ROMVectors.IRQ) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[0][Parent.ROMVectors.NMI & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[0][Parent.ROMVectors.Reset & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[0][Parent.ROMVectors.IRQ & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
 
 			clsOutput Output = new clsOutput("Prg_0.s");
 			Parent.OutputCartInfo(Output);

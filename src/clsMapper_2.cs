@@ -47,9 +47,9 @@ namespace SmartRENES
 
 			// Vectors are read only from the fixed last page, since the console always sees it at
 			// the top of memory.
-			Parent.ROMVectors.NMI = ((ushort)((int)(Block[(int)(0xFFFA & uiAddrMask)]) | ((int)(Block[(int)(0xFFFB & uiAddrMask)])) << (int)0x8));
-			Parent.ROMVectors.Reset = ((ushort)((int)(Block[(int)(0xFFFC & uiAddrMask)]) | ((int)(Block[(int)(0xFFFD & uiAddrMask)])) << (int)0x8));
-			Parent.ROMVectors.IRQ = ((ushort)((int)(Block[(int)(0xFFFE & uiAddrMask)]) | ((int)(Block[(int)(0xFFFF & uiAddrMask)])) << (int)0x8));
+			Parent.ROMVectors.NMI = (ushort)(Block[0xFFFA & uiAddrMask] | Block[0xFFFB & uiAddrMask] << 8);
+			Parent.ROMVectors.Reset = (ushort)(Block[0xFFFC & uiAddrMask] | Block[0xFFFD & uiAddrMask] << 8);
+			Parent.ROMVectors.IRQ = (ushort)(Block[0xFFFE & uiAddrMask] | Block[0xFFFF & uiAddrMask] << 8);
 
 			Output = new clsOutput("Prg_" + (Parent.HeaderInfo.PRGPages - 1) + ".s");
 			Parent.OutputCartInfo(Output);
@@ -57,13 +57,13 @@ namespace SmartRENES
 			// Import all bank labels into the last bank
 			for (byte b = 0; b < Parent.HeaderInfo.PRGPages - 1; b++)
 				for (ushort s = 0x4000; s < 0x8000; s++)
-					if (BankLabels[b][(int)(s)].Type != clsNes.LabelStructure.TypeEnum.UNKNOWN)
+					if (BankLabels[b][s].Type != clsNes.LabelStructure.TypeEnum.UNKNOWN)
 						BankLabels[Parent.HeaderInfo.PRGPages - 1][s].Type = BankLabels[b][s].Type;
 
 			// Label the vectors as code
-			BankLabels[Parent.HeaderInfo.PRGPages - 1][(int)(((int)Parent.ROMVectors.NMI) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
-			BankLabels[Parent.HeaderInfo.PRGPages - 1][(int)(((int)Parent.ROMVectors.Reset) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
-			BankLabels[Parent.HeaderInfo.PRGPages - 1][(int)(((int)Parent.ROMVectors.IRQ) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[Parent.HeaderInfo.PRGPages - 1][Parent.ROMVectors.NMI & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[Parent.HeaderInfo.PRGPages - 1][Parent.ROMVectors.Reset & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[Parent.HeaderInfo.PRGPages - 1][Parent.ROMVectors.IRQ & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
 
 			// Only 0xC000-0xFFF9 of this block is disassembled into the last page's file.
 			Parent.DisassembleBlock((byte)(Parent.HeaderInfo.PRGPages - 1), Block, ref BankLabels, 0xC000, 0xFFFA, uiAddrMask, Output, "PRG_" + (Parent.HeaderInfo.PRGPages - 1));

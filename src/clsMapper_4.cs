@@ -9,7 +9,7 @@ namespace SmartRENES
 			this.Parent = Parent;
 
 			// Banks are 8KB, so each 16KB page gives two label arrays.
-			BankLabels = new clsNes.LabelStructure[checked((int)(Parent.HeaderInfo.PRGPages << 1))][];
+			BankLabels = new clsNes.LabelStructure[Parent.HeaderInfo.PRGPages << 1][];
 
 			for (byte b = 0; b < Parent.HeaderInfo.PRGPages << 1; b++)
 			{
@@ -30,9 +30,9 @@ namespace SmartRENES
 
 			Array.Copy(Parent.PRGROM, ((Parent.HeaderInfo.PRGPages << 1) - 1) * 0x2000, Block, 0, 0x2000);
 			// The last 8KB bank holds the vectors, read at offsets 0x1FFA-0x1FFF.
-			Parent.ROMVectors.NMI = ((ushort)((int)(Block[(int)(0xFFFA & uiAddrMask)]) | ((int)(Block[(int)(0xFFFB & uiAddrMask)])) << (int)0x8));
-			Parent.ROMVectors.Reset = ((ushort)((int)(Block[(int)(0xFFFC & uiAddrMask)]) | ((int)(Block[(int)(0xFFFD & uiAddrMask)])) << (int)0x8));
-			Parent.ROMVectors.IRQ = ((ushort)((int)(Block[(int)(0xFFFE & uiAddrMask)]) | ((int)(Block[(int)(0xFFFF & uiAddrMask)])) << (int)0x8));
+			Parent.ROMVectors.NMI = (ushort)(Block[0xFFFA & uiAddrMask] | Block[0xFFFB & uiAddrMask] << 8);
+			Parent.ROMVectors.Reset = (ushort)(Block[0xFFFC & uiAddrMask] | Block[0xFFFD & uiAddrMask] << 8);
+			Parent.ROMVectors.IRQ = (ushort)(Block[0xFFFE & uiAddrMask] | Block[0xFFFF & uiAddrMask] << 8);
 
 			// Every bank but the last is disassembled from 0x8000 to 0xFFFA over an 8KB block; the
 			// mask keeps indexes inside it.
@@ -57,9 +57,9 @@ namespace SmartRENES
 			Array.Copy(Parent.PRGROM, b * 0x2000, Block, 0, 0x2000);
 
 			// Label the vectors as code
-			BankLabels[b][(int)(((int)Parent.ROMVectors.NMI) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
-			BankLabels[b][(int)(((int)Parent.ROMVectors.Reset) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
-			BankLabels[b][(int)(((int)Parent.ROMVectors.IRQ) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[b][Parent.ROMVectors.NMI & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[b][Parent.ROMVectors.Reset & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
+			BankLabels[b][Parent.ROMVectors.IRQ & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
 
 			Output = new clsOutput("Prg_" + b + ".s");
 			Parent.OutputCartInfo(Output);

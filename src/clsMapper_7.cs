@@ -9,7 +9,7 @@ namespace SmartRENES
 			this.Parent = Parent;
 
 			// Banks are 32KB
-			BankLabels = new clsNes.LabelStructure[checked((int)(Parent.HeaderInfo.PRGPages >> 1))][];
+			BankLabels = new clsNes.LabelStructure[Parent.HeaderInfo.PRGPages >> 1][];
 
 			for (byte b = 0; b < Parent.HeaderInfo.PRGPages >> 1; b++)
 			{
@@ -37,14 +37,14 @@ namespace SmartRENES
 
 				// Vectors are read per bank because any bank may be switched in and each needs its
 				// own table.
-				Parent.ROMVectors.NMI = ((ushort)((int)(Block[(int)(0xFFFA & uiAddrMask)]) | ((int)(Block[(int)(0xFFFB & uiAddrMask)])) << (int)0x8));
-				Parent.ROMVectors.Reset = ((ushort)((int)(Block[(int)(0xFFFC & uiAddrMask)]) | ((int)(Block[(int)(0xFFFD & uiAddrMask)])) << (int)0x8));
-				Parent.ROMVectors.IRQ = ((ushort)((int)(Block[(int)(0xFFFE & uiAddrMask)]) | ((int)(Block[(int)(0xFFFF & uiAddrMask)])) << (int)0x8));
+				Parent.ROMVectors.NMI = (ushort)(Block[0xFFFA & uiAddrMask] | Block[0xFFFB & uiAddrMask] << 8);
+				Parent.ROMVectors.Reset = (ushort)(Block[0xFFFC & uiAddrMask] | Block[0xFFFD & uiAddrMask] << 8);
+				Parent.ROMVectors.IRQ = (ushort)(Block[0xFFFE & uiAddrMask] | Block[0xFFFF & uiAddrMask] << 8);
 
 				// Label the vectors as code
-				BankLabels[b][(int)(((int)Parent.ROMVectors.NMI) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
-				BankLabels[b][(int)(((int)Parent.ROMVectors.Reset) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
-				BankLabels[b][(int)(((int)Parent.ROMVectors.IRQ) & uiAddrMask)].Type = clsNes.LabelStructure.TypeEnum.CODE;
+				BankLabels[b][Parent.ROMVectors.NMI & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
+				BankLabels[b][Parent.ROMVectors.Reset & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
+				BankLabels[b][Parent.ROMVectors.IRQ & uiAddrMask].Type = clsNes.LabelStructure.TypeEnum.CODE;
 
 				// Labels are marked before disassembly so the vector targets are decoded as code.
 				Parent.DisassembleBlock(b, Block, ref BankLabels, 0x8000, 0xFFFA, uiAddrMask, Output, "PRG_" + b);
