@@ -191,8 +191,8 @@ namespace SmartRENES
             // give mapper 4.
             this.HeaderInfo.PRGPages = ROMHeader[4];
             this.HeaderInfo.CHRPages = ROMHeader[5];
-            this.HeaderInfo.SRAM = ((ROMHeader[6] & 0x02) == 0) ? false : true;
-            this.HeaderInfo.Trainer = ((ROMHeader[6] & 0x04) == 0) ? false : true;
+            this.HeaderInfo.SRAM = (ROMHeader[6] & 0x02) != 0;
+            this.HeaderInfo.Trainer = (ROMHeader[6] & 0x04) != 0;
             this.HeaderInfo.Mirroring = (byte)(ROMHeader[6] & 0x01);
             // Bit 3 overrides bit 0 and selects four-screen mirroring.
             if ((ROMHeader[6] & 0x08) != 0)
