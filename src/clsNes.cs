@@ -392,7 +392,7 @@ namespace SmartRENES
                 {
                     // The export list goes eight names to a line. The i == 8 branch steps wIndex
                     // back so that the current offset is checked again on a new line.
-                    if ((i == 0) && (LabelInfo[BankNumber][wIndex & Mask].Type != 0))
+                    if ((i == 0) && (LabelInfo[BankNumber][wIndex & Mask].Type != clsNes.LabelStructure.TypeEnum.UNKNOWN))
                     {
                         OutputFile.Write("sa", "\t.export Lbl_", wIndex);
                         i++;
@@ -404,7 +404,7 @@ namespace SmartRENES
 
                         OutputFile.Write("s", "\r\n");
                     }
-                    else if (LabelInfo[BankNumber][wIndex & Mask].Type != 0)
+                    else if (LabelInfo[BankNumber][wIndex & Mask].Type != clsNes.LabelStructure.TypeEnum.UNKNOWN)
                     {
 
                         OutputFile.Write("sa", ", Lbl_", wIndex);
@@ -450,7 +450,7 @@ namespace SmartRENES
                         // not label it as data.
                         if ((wTempAddr >= (0x8000)) && (0x9D != bTemp) && (0x99 != bTemp))
                         {
-                            if (LabelInfo[BankNumber][wTempAddr & Mask].Type == 0)
+                            if (LabelInfo[BankNumber][wTempAddr & Mask].Type == clsNes.LabelStructure.TypeEnum.UNKNOWN)
                             {
                                 LabelInfo[BankNumber][wTempAddr & Mask].Type = clsNes.LabelStructure.TypeEnum.DATA;
                                 wIndex = Beginning - 1; // Restart
@@ -466,7 +466,7 @@ namespace SmartRENES
                         // skipped for the same reason.
                         if ((wTempAddr >= (0x8000)) && (0x8D != bTemp) && (0x8E != bTemp) && (0x8C != bTemp))
                         {
-                            if (LabelInfo[BankNumber][wTempAddr & Mask].Type == 0)
+                            if (LabelInfo[BankNumber][wTempAddr & Mask].Type == clsNes.LabelStructure.TypeEnum.UNKNOWN)
                             {
                                 LabelInfo[BankNumber][wTempAddr & Mask].Type = clsNes.LabelStructure.TypeEnum.DATA;
                                 wIndex = Beginning - 1; // Restart
@@ -569,7 +569,7 @@ namespace SmartRENES
                             bTemp++;
                         }
                     }
-                    while ((wIndex < Ending) && (LabelInfo[BankNumber][wIndex & Mask].Type == 0));
+                    while ((wIndex < Ending) && (LabelInfo[BankNumber][wIndex & Mask].Type == clsNes.LabelStructure.TypeEnum.UNKNOWN));
                     OutputFile.Write("s", "\r\n");
                     // The loop has already moved past the run, so the index is stepped back to
                     // make up for the for-loop increment.
