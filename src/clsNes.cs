@@ -286,14 +286,14 @@ namespace SmartRENES
         private void DumpMemoryBlock(clsOutput File, byte[] bDataBlock, string sDumpTitle, UInt32 uiSourceAddr, UInt32 uiSize)
         {
             byte bCount;
-            UInt32 bIndex, dwSize;
+            UInt32 bIndex, dwEnd;
 
             File.Write("sss", "\r\n\r\n", sDumpTitle, ":\r\n");
 
-            // dwSize is the end offset, one past the last byte, not a length.
-            dwSize = uiSize + uiSourceAddr;
+            // dwEnd is the offset one past the last byte.
+            dwEnd = uiSize + uiSourceAddr;
             bCount = 0;
-            for (bIndex = uiSourceAddr; bIndex < dwSize; bIndex++)
+            for (bIndex = uiSourceAddr; bIndex < dwEnd; bIndex++)
             {
                 if (bCount == 0)
                 {
